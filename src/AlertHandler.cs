@@ -140,8 +140,12 @@ namespace DirecTemp
 		public AlertHandler() {
 			alertMsgBox = null;
 		}
+		/// <summary>
+		/// Lets a new reading or logging session send alert e-mails again.
+		/// </summary>
 		public static void ResetEmailAlert() {
-
+			TemperatureAlerts.ResetEmailAlert();
+			DirecTemp.Model.HumidityAlerts.ResetEmailAlert();
 		}
 		public void SoundAlert(TemperatureAlertEventArgs args) {
 			// Play runs asynchronously and loads the file named by Sound; a path that cannot be

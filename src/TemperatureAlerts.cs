@@ -205,6 +205,14 @@ namespace DirecTemp
         #region Public
 
         /// <summary>
+        /// Clears the e-mail state shared by all sensors, so the next alert sends an e-mail again.
+        /// </summary>
+        public static void ResetEmailAlert()
+        {
+            lastEmailAlert = AlertType.Invalid;
+        }
+
+        /// <summary>
         /// Write the Alert to Registry
         /// </summary>
         public void WriteRegistry()

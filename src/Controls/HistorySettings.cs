@@ -7,7 +7,6 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using DirecTemp;
 using DirecTemp.Model;
-using DWControls;
 
 #endregion
 

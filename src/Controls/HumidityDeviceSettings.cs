@@ -376,7 +376,7 @@ namespace DirecTemp.Controls
                         switch (ah)
                         {
                             default:
-                            case AlertType.None:
+                            case AlertType.Invalid:
                                 lbCurrentHumidity.ForeColor = Color.Green;
                                 break;
                             case AlertType.HighAlert:
@@ -537,7 +537,7 @@ namespace DirecTemp.Controls
             {
                 _humidityCalibration = dlg.Calibration;
                 var registryService = new EVNEZORegistry();
-                registryService.SetDeviceCalibration(SerialNumber, _humidityCalibration);
+                registryService.SetDeviceCalibrationHumidity(SerialNumber, _humidityCalibration);
             }
         }
 
@@ -554,7 +554,7 @@ namespace DirecTemp.Controls
                 if (res != DialogResult.Cancel)
                 {
                     Name = dlg.Alias;
-                    registryService.SetDeviceAliasHumidity(_serialNumber, Name);
+                    registryService.SetDeviceAlias(_serialNumber, Name);
                     Parent.Parent.Text = Name;
                     Parent.Parent.Invalidate();
                     var results = parent.devicesToolStripMenuItem.DropDownItems.Find(_serialNumber, true);
@@ -730,11 +730,11 @@ namespace DirecTemp.Controls
         /// </summary>
         private void SetMinMax(Humidity humidity)
         {
-            if (humidity.Value < _minHumidity.Value)
+            if (humidity < _minHumidity)
             {
                 _minHumidity = humidity;
             }
-            if (humidity.Value > _maxHumidity.Value)
+            if (humidity > _maxHumidity)
             {
                 _maxHumidity = humidity;
             }

@@ -382,7 +382,7 @@ namespace DirecTemp.Controls
       get { return _humidityUnit; }
       private set
       {
-        if (value == HumidityUnit.None)
+        if (value == HumidityUnit.Unknown)
           value = HumidityUnit.RH;
         _humidityUnit = value;
       }
@@ -537,8 +537,8 @@ namespace DirecTemp.Controls
     /// Switch unit type
     /// </summary>
     public void SwitchUnit(HumidityUnit unit) {
-      // None is mapped to RH before storing and persisting, matching the HumidityUnit setter.
-      if (unit == HumidityUnit.None)
+      // Unknown is mapped to RH before storing and persisting, matching the HumidityUnit setter.
+      if (unit == HumidityUnit.Unknown)
         unit = HumidityUnit.RH;
       HumidityUnit = unit;
       EVNEZORegistry qReg = new EVNEZORegistry();

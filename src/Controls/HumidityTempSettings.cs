@@ -1209,7 +1209,7 @@ namespace DirecTemp.Controls
             {
                 _humidityCalibration = calDialog.Calibration;
                 EVNEZORegistry reg = new EVNEZORegistry();
-                reg.SetDeviceCalibration(SerialNumber, _humidityCalibration);
+                reg.SetDeviceCalibrationHumidity(SerialNumber, _humidityCalibration);
             }
 
         }
@@ -1536,11 +1536,11 @@ namespace DirecTemp.Controls
             gbReadings.Invalidate();
         }
         /// <summary>
-        /// NotSet, which the registry may return before any unit was chosen, is shown as Celsius.
+        /// Unknown, which the registry may return before any unit was chosen, is shown as Celsius.
         /// </summary>
         public void SwitchUnits(TemperatureUnit unit)
         {
-            if (unit == TemperatureUnit.NotSet)
+            if (unit == TemperatureUnit.Unknown)
             {
 	        	unit = TemperatureUnit.Celsius;
             }

@@ -364,7 +364,7 @@ namespace DirecTemp.Controls
             get { return _tempUnit; }
             private set
             {
-                if (value == Model.TemperatureUnit.Default)
+                if (value == Model.TemperatureUnit.Unknown)
                     value = DirecTemp.Model.TemperatureUnit.Celsius;
                 _tempUnit = value;
                 ChangeBinding = true;
@@ -624,7 +624,7 @@ namespace DirecTemp.Controls
         /// <param name="unit">The new temperature unit</param>
         public void SwitchUnit(Model.TemperatureUnit unit)
         {
-            if (unit == Model.TemperatureUnit.Default)
+            if (unit == Model.TemperatureUnit.Unknown)
                 unit = Model.TemperatureUnit.Celsius;
             this.TemperatureUnit = unit;
             Model.EVNEZORegistry EVNEZO = new DirecTemp.Model.EVNEZORegistry();

@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Win32;
-using ISAConfiguration;
 
 namespace DirecTemp.Model
 {
@@ -163,6 +162,14 @@ namespace DirecTemp.Model
 			this.smtpUser = "";
 			this.smtpPassword = "";
 			this.smtpPort = "25";
+		}
+
+		/// <summary>
+		/// Clears the e-mail state shared by all sensors, so the next alert sends an e-mail again.
+		/// </summary>
+		public static void ResetEmailAlert()
+		{
+			lastEmailAlert = AlertType.Invalid;
 		}
 
 		/// <summary>
