@@ -1,0 +1,129 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DirecTemp.Controls;
+using DirecTemp.Dialogs;
+using DirecTemp.Model;
+using Dundas.Charting.WinControl;
+using Xunit;
+
+namespace DirecTemp.Tests
+{
+    public class PlotTests
+    {
+        private static readonly DateTime Start = new DateTime(2026, 1, 1, 12, 0, 0);
+
+        [Fact]
+        public void ZoomScrollScaleAndTooltipChangeWhatThePlotShows()
+        {
+            Ui.Run(() =>
+            {
+                Ui.ClearRegistry();
+                Form form = new Form();
+                form.ClientSize = new Size(700, 500);
+                TemperaturePlot plot = new TemperaturePlot();
+                plot.Dock = DockStyle.Fill;
+                form.Controls.Add(plot);
+                form.Show();
+                for (int i = 0; i < 200; i++)
+                    plot.AddReading(new TemperatureReading(Start.AddSeconds(i), 20 + i % 7));
+                plot.ScrollEnd();
+                Axis x = plot.TempChart.ChartAreas[0].AxisX;
+                Action<int, int> shows = (first, last) =>
+                {
+                    Assert.Equal(Start.AddSeconds(first).ToOADate(), x.Minimum, 9);
+                    Assert.Equal(Start.AddSeconds(last).ToOADate(), x.Maximum, 9);
+                };
+                shows(120, 199);
+                Ui.Find<Button>(plot, "zoomIn").PerformClick();
+                shows(160, 199);
+                Ui.Find<Button>(plot, "scrollLeft").PerformClick();
+                shows(140, 179);
+                Ui.Find<Button>(plot, "scrollStart").PerformClick();
+                shows(0, 39);
+                Ui.Find<Button>(plot, "scrollRight").PerformClick();
+                shows(20, 59);
+                Ui.Find<Button>(plot, "zoomOut").PerformClick();
+                shows(20, 99);
+                Ui.Find<Button>(plot, "scrollEnd").PerformClick();
+                shows(120, 199);
+
+                Ui.Answer<TemperatureScaleDialog>(d => { d.AutoScale = false; d.ScaleMin = 10; d.ScaleMax = 30; });
+                plot.OpenScaleDialog();
+                Axis y = plot.TempChart.ChartAreas[0].AxisY;
+                Assert.Equal(9.999, y.Minimum, 6);
+                Assert.Equal(30.001, y.Maximum, 6);
+                Assert.False(new EVNEZORegistry().AutoScale);
+
+                // Resting the mouse on a point shows that reading's value.
+                ToolTipEventArgs shown = null;
+                plot.TempChart.GetToolTipText += (s, e) => shown = e;
+                MethodInfo move = typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic);
+                for (int px = 0; px < plot.TempChart.Width && shown == null; px += 2)
+                    for (int py = 0; py < plot.TempChart.Height && shown == null; py += 2)
+                        move.Invoke(plot.TempChart, new object[] { new MouseEventArgs(MouseButtons.None, 0, px, py, 0) });
+                Assert.NotNull(shown);
+                Assert.Equal((20 + shown.HitTestResult.PointIndex % 7).ToString("N2"), shown.Text);
+            });
+        }
+
+        [Fact]
+        public void HistoryLoadsALogWithHumidityIntoItsTextAndBothPlots()
+        {
+            string path = Ui.NewFile();
+            LogData log = new LogData(true);
+            log.FileName = path;
+            for (int i = 0; i < 10; i++)
+                log.AddReading(new TemperatureReading(Start.AddSeconds(10 * i), 20 + i), new HumidityReading(Start.AddSeconds(10 * i), 40 + i));
+            log.Save();
+            Ui.Run(() =>
+            {
+                DirecTempApp app = Ui.StartApp();
+                HistorySettings history = Ui.SelectTab<HistorySettings>(app, "History");
+                Assert.False(history.TPlot.Visible);
+                Ui.AnswerFile(path);
+                Ui.Find<Button>(history, "btnLoadFile").PerformClick();
+                Assert.Equal(File.ReadAllText(path).Replace("\r", ""), Ui.Find<RichTextBox>(history, "historyReadings").Text.Replace("\r", ""));
+                Assert.Equal(Path.GetFileName(path), Ui.Find<Label>(history, "fileName").Text);
+                Assert.True(history.TPlot.Visible);
+                Assert.True(history.HPlot.Visible);
+                Assert.Equal(10, history.TPlot.NumReadings);
+                Assert.Equal(10, history.HPlot.NumReadings);
+                Assert.Equal(49, history.HPlot.HumidityChart.Series[0].Points[9].YValues[0]);
+
+                ((ToolStripMenuItem)history.TPlot.Cms.Items["measurementToolStripMenuItem"]).DropDownItems["kelvinToolStripMenuItem"].PerformClick();
+                Assert.Equal("Temperature [Kelvin]", history.TPlot.TempChart.ChartAreas[0].AxisY.Title);
+                Assert.Equal(293.15, history.TPlot.TempChart.Series[0].Points[0].YValues[0], 3);
+
+                Ui.Find<Button>(history, "btnClearHistory").PerformClick();
+                Assert.False(history.TPlot.Visible);
+                Assert.False(history.HPlot.Visible);
+                Assert.Equal("", Ui.Find<RichTextBox>(history, "historyReadings").Text);
+            });
+        }
+
+        [Fact]
+        public void TheSampleLogOfADebugStartLoadsInHistoryAsTemperatureOnly()
+        {
+            // Mono maps the sample's C:\temp path to C:/temp below the working folder.
+            Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "C:", "temp"));
+            MockLogFile.Generate(new TimeSpan(0, 0, 0, 0, 310), 1000, 0, 100);
+            string path = Path.Combine(Environment.CurrentDirectory, "C:", "temp", "evnezo_mock.txt");
+            Ui.Run(() =>
+            {
+                DirecTempApp app = Ui.StartApp();
+                HistorySettings history = Ui.SelectTab<HistorySettings>(app, "History");
+                Ui.AnswerFile(path);
+                Ui.Find<Button>(history, "btnLoadFile").PerformClick();
+                Assert.True(history.TPlot.Visible);
+                Assert.Equal(1000, history.TPlot.NumReadings);
+                Assert.Null(history.HPlot);
+            });
+            LogData log = new LogData(path, false);
+            Assert.Equal(TimeSpan.FromMilliseconds(310 * 999), log.TempReadings[999].ReadingDate - log.TempReadings[0].ReadingDate);
+        }
+    }
+}
