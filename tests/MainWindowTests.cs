@@ -64,6 +64,8 @@ namespace DirecTemp.Tests
                 Ui.WaitFor(() => Ui.Find<Label>(tab, "lbCurrentHumidity").Text == "53.00");
                 Assert.Equal("50.00", Ui.Find<Label>(tab, "lbMinHumidity").Text);
                 Assert.Equal("56.00", Ui.Find<Label>(tab, "lbMaxHumidity").Text);
+                Assert.Equal(new[] { "Read", "Stop Reading" }, app.devicesToolStripMenuItem.DropDownItems.Cast<ToolStripMenuItem>()
+                    .Where(i => i.Text != "T1 (H)").Select(i => i.DropDownItems["PollMenu"].Text));
             });
         }
 

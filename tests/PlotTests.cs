@@ -108,12 +108,13 @@ namespace DirecTemp.Tests
         [Fact]
         public void TheSampleLogOfADebugStartLoadsInHistoryAsTemperatureOnly()
         {
-            // Mono maps the sample's C:\temp path to C:/temp below the working folder.
-            Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "C:", "temp"));
-            MockLogFile.Generate(new TimeSpan(0, 0, 0, 0, 310), 1000, 0, 100);
-            string path = Path.Combine(Environment.CurrentDirectory, "C:", "temp", "evnezo_mock.txt");
+            string path = null;
             Ui.Run(() =>
             {
+                // Mono maps the sample's C:\temp path to C:/temp below the working folder.
+                Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "C:", "temp"));
+                MockLogFile.Generate(new TimeSpan(0, 0, 0, 0, 310), 1000, 0, 100);
+                path = Path.Combine(Environment.CurrentDirectory, "C:", "temp", "evnezo_mock.txt");
                 DirecTempApp app = Ui.StartApp();
                 HistorySettings history = Ui.SelectTab<HistorySettings>(app, "History");
                 Ui.AnswerFile(path);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -20,6 +21,11 @@ namespace DirecTemp.Tests
     public static class Ui
     {
         private static readonly BlockingCollection<Action> Work = new BlockingCollection<Action>();
+        /// <summary>
+        /// The device tabs' poll timers outlive their window; they are stopped after each test so
+        /// that they don't read the next test's sensors.
+        /// </summary>
+        private static readonly List<System.Timers.Timer> Polling = new List<System.Timers.Timer>();
 
         static Ui()
         {
@@ -42,11 +48,11 @@ namespace DirecTemp.Tests
                     catch (Exception e) { error = e; }
                     finally
                     {
+                        foreach (System.Timers.Timer timer in Polling)
+                            timer.Dispose();
+                        Polling.Clear();
                         foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
-                        {
-                            StopPolling(form);
                             form.Dispose();
-                        }
                         done.Set();
                     }
                 });
@@ -56,17 +62,13 @@ namespace DirecTemp.Tests
                 throw new Exception(error.Message, error);
         }
 
-        /// <summary>
-        /// The device tabs' poll timers outlive their window; stopped here so that they don't read
-        /// the next test's sensors.
-        /// </summary>
-        private static void StopPolling(Control control)
+        private static void FindPolling(Control control)
         {
             FieldInfo timer = control.GetType().GetField("timer", BindingFlags.Instance | BindingFlags.NonPublic);
             if (timer != null && timer.GetValue(control) is System.Timers.Timer)
-                ((System.Timers.Timer)timer.GetValue(control)).Dispose();
+                Polling.Add((System.Timers.Timer)timer.GetValue(control));
             foreach (Control child in control.Controls)
-                StopPolling(child);
+                FindPolling(child);
         }
 
         public static void WaitFor(Func<bool> condition, int milliseconds = 10000)
@@ -164,7 +166,8 @@ namespace DirecTemp.Tests
         /// </summary>
         public static DirecTempApp Restart(DirecTempApp app)
         {
-            StopPolling(app);
+            foreach (System.Timers.Timer timer in Polling)
+                timer.Stop();
             app.Close();
             return ShowApp();
         }
@@ -178,6 +181,7 @@ namespace DirecTemp.Tests
             DirecTempApp app = new DirecTempApp();
             app.Show();
             Application.DoEvents();
+            FindPolling(app);
             return app;
         }
 

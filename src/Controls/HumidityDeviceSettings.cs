@@ -696,7 +696,7 @@ namespace DirecTemp.Controls
                 btnPoll.ForeColor = Color.Green;
                 _isReading = false;
                 registryService.SetDeviceState(SerialNumber, "Idle");
-                var results = parent.devicesToolStripMenuItem.DropDownItems.Find("PollMenu", true);
+                var results = ((ToolStripMenuItem)parent.devicesToolStripMenuItem.DropDownItems[SerialNumber]).DropDownItems.Find("PollMenu", true);
                 if (results.Length > 0)
                 {
                     results[0].Text = "Read";
@@ -714,7 +714,7 @@ namespace DirecTemp.Controls
                 btnPoll.Text = "&Stop";
                 btnPoll.ForeColor = Color.Red;
                 pollToolStripMenuItem.Text = "Stop Reading";
-                var results = parent.devicesToolStripMenuItem.DropDownItems.Find("PollMenu", true);
+                var results = ((ToolStripMenuItem)parent.devicesToolStripMenuItem.DropDownItems[SerialNumber]).DropDownItems.Find("PollMenu", true);
                 if (results.Length > 0)
                 {
                     results[0].Text = "Stop Reading";
@@ -843,7 +843,7 @@ namespace DirecTemp.Controls
                 tbComment.Enabled = true;
                 tbFilename.Enabled = true;
                 registryService.SetDeviceState(SerialNumber, "Idle");
-                var results = parent.devicesToolStripMenuItem.DropDownItems.Find("LogMenu", true);
+                var results = ((ToolStripMenuItem)parent.devicesToolStripMenuItem.DropDownItems[SerialNumber]).DropDownItems.Find("LogMenu", true);
                 if (results.Length > 0)
                 {
                     results[0].Text = "Start Logging";
@@ -875,7 +875,7 @@ namespace DirecTemp.Controls
                 btnPoll.ForeColor = Color.Red;
                 tbComment.Enabled = false;
                 tbFilename.Enabled = false;
-                var results = parent.devicesToolStripMenuItem.DropDownItems.Find("LogMenu", true);
+                var results = ((ToolStripMenuItem)parent.devicesToolStripMenuItem.DropDownItems[SerialNumber]).DropDownItems.Find("LogMenu", true);
                 if (results.Length > 0)
                 {
                     results[0].Text = "Stop Logging";
