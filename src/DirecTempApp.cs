@@ -14,8 +14,10 @@ namespace DirecTemp
     public class DirecTempApp : System.Windows.Forms.Form
     {
         /// <summary>
-        /// Product ids of the sensors: temperature and humidity, and humidity only.
+        /// Vendor id of the sensors, and their product ids: temperature and humidity, and humidity
+        /// only.
         /// </summary>
+        public const uint VendorId = 0x04D8;
         public const uint HumidityTempProductId = 0x0001;
         public const uint HumidityProductId = 0x0002;
 
@@ -32,7 +34,6 @@ namespace DirecTemp
         private System.ComponentModel.IContainer components = null;
 
         private readonly hidInterface _hid = new hidInterface();
-        private HistorySettings _history;
         private TabPage _currentTab;
 
         public DirecTempApp()
@@ -166,6 +167,8 @@ namespace DirecTemp
             for (uint i = 0; i < _hid.mcGetItemCount(); i++)
             {
                 IntPtr handle = (IntPtr)_hid.mcGetItem(i);
+                if (_hid.mcGetVendorId(handle) != VendorId)
+                    continue;
                 uint productId = _hid.mcGetProductId(handle);
                 string serial = _hid.mcGetSerialNumber(handle).ToString();
                 string alias = reg.GetDeviceAlias(serial);
@@ -206,22 +209,21 @@ namespace DirecTemp
             TemperaturePlot historyPlot = new TemperaturePlot();
             historyPlot.Visible = false;
             _flowLayoutPanelPlot.Controls.Add(historyPlot);
-            _history = new HistorySettings("History", historyPlot);
-            AddToPage(historyTabPage, _history);
+            AddToPage(historyTabPage, new HistorySettings("History", historyPlot));
             tabControl.TabPages.Add(historyTabPage);
 
             foreach (Control plot in _flowLayoutPanelPlot.Controls)
             {
                 if (plot is TemperaturePlot)
-                    ((TemperaturePlot)plot).UpdateMaxSize(Math.Max(1, devCount));
+                    ((TemperaturePlot)plot).UpdateMaxSize(devCount);
                 else if (plot is HumidityPlot)
-                    ((HumidityPlot)plot).UpdateMaxSize(Math.Max(1, devCount));
+                    ((HumidityPlot)plot).UpdateMaxSize(devCount);
             }
             foreach (TabPage page in tabControl.TabPages)
             {
                 Control settings = DeviceControl(page);
                 if (settings is HumidityTempSettings)
-                    ((HumidityTempSettings)settings).UpdateMaxListSize(Math.Max(1, devCount));
+                    ((HumidityTempSettings)settings).UpdateMaxListSize(devCount);
             }
         }
 

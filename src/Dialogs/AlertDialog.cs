@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
-using System.IO;
 using System.Windows.Forms;
 
 using DirecTemp.Model;
@@ -622,23 +621,6 @@ namespace DirecTemp.Dialogs
             {
                 ofd.Title = "Alert Sound";
                 ofd.Filter = "Wave files (*.wav)|*.wav|All files (*.*)|*.*";
-                ofd.CheckFileExists = true;
-                try
-                {
-                    string dir = Path.GetDirectoryName(txtWavFile.Text);
-                    if (!String.IsNullOrEmpty(dir) && Directory.Exists(dir))
-                    {
-                        ofd.InitialDirectory = dir;
-                        ofd.FileName = Path.GetFileName(txtWavFile.Text);
-                    }
-                }
-                catch (ArgumentException)
-                {
-                    // Not a usable path (for example a Windows path under Mono): open at the default.
-                }
-                catch (IOException)
-                {
-                }
                 if (ofd.ShowDialog(this) == DialogResult.OK)
                     txtWavFile.Text = ofd.FileName;
             }
