@@ -25,6 +25,7 @@ namespace DirecTemp.Tests
                 Assert.Equal("Stop Logging", ((ToolStripMenuItem)app.devicesToolStripMenuItem.DropDownItems[0]).DropDownItems["LogMenu"].Text);
                 Ui.WaitFor(() => File.Exists(path) && new LogData(path, true).TempReadings.Count == 2);
                 Ui.Find<Button>(tab, "btnLog").PerformClick();
+                Assert.True(Ui.Find<RichTextBox>(tab, "tbComment").Enabled && Ui.Find<TextBox>(tab, "tbFilename").Enabled);
 
                 // A second start logs on to the same file without asking.
                 Ui.Find<Button>(tab, "btnLog").PerformClick();

@@ -62,11 +62,58 @@ namespace DirecTemp.Tests
                 ToolTipEventArgs shown = null;
                 plot.TempChart.GetToolTipText += (s, e) => shown = e;
                 MethodInfo move = typeof(Control).GetMethod("OnMouseMove", BindingFlags.Instance | BindingFlags.NonPublic);
-                for (int px = 0; px < plot.TempChart.Width && shown == null; px += 2)
+                // From the right, the first point reached is the newest, on the plot's right edge.
+                for (int px = plot.TempChart.Width; px >= 0 && shown == null; px--)
                     for (int py = 0; py < plot.TempChart.Height && shown == null; py += 2)
                         move.Invoke(plot.TempChart, new object[] { new MouseEventArgs(MouseButtons.None, 0, px, py, 0) });
-                Assert.NotNull(shown);
-                Assert.Equal((20 + shown.HitTestResult.PointIndex % 7).ToString("N2"), shown.Text);
+                Assert.Equal(199, shown.HitTestResult.PointIndex);
+                Assert.Equal((20 + 199 % 7).ToString("N2"), shown.Text);
+            });
+        }
+
+        [Fact]
+        public void FixedScalesShowTheirRangeAndAutoScaleFitsTheReadingsAgain()
+        {
+            string path = Ui.NewFile();
+            LogData log = new LogData(false);
+            log.FileName = path;
+            for (int i = 0; i < 10; i++)
+                log.AddReading(new TemperatureReading(Start.AddSeconds(10 * i), 20 + i));
+            log.Save();
+            Ui.Run(() =>
+            {
+                DirecTempApp app = Ui.StartApp();
+                HumidityTempSettings tab = Ui.Find<HumidityTempSettings>(app, "T1");
+                FlowLayoutPanel plots = Ui.Find<FlowLayoutPanel>(app, "_flowLayoutPanelPlot");
+                TemperaturePlot temperature = (TemperaturePlot)plots.Controls[0];
+                HumidityPlot humidity = (HumidityPlot)plots.Controls[1];
+                Axis temperatureY = temperature.TempChart.ChartAreas[0].AxisY;
+                Axis humidityY = humidity.HumidityChart.ChartAreas[0].AxisY;
+                Ui.Answer<TemperatureScaleDialog>(d => { d.AutoScale = false; d.ScaleMin = 60; d.ScaleMax = 40; });
+                humidity.OpenScaleDialog();
+                Assert.Equal(new[] { 39.999, 60.001 }, new[] { Math.Round(humidityY.Minimum, 6), Math.Round(humidityY.Maximum, 6) });
+                Ui.Answer<TemperatureScaleDialog>(d => { d.AutoScale = false; d.ScaleMin = 60; d.ScaleMax = 80; });
+                temperature.OpenScaleDialog();
+
+                // Back on auto scale, each axis fits the readings (20..22 and 40..44) with a margin of a twentieth.
+                Ui.Find<Button>(tab, "btnPoll").PerformClick();
+                Ui.WaitFor(() => Ui.Find<Label>(tab, "lbCurrentTemp").Text == "22.00");
+                Ui.Answer<TemperatureScaleDialog>(d => d.AutoScale = true);
+                temperature.OpenScaleDialog();
+                Ui.Answer<TemperatureScaleDialog>(d => d.AutoScale = true);
+                humidity.OpenScaleDialog();
+                Assert.Equal(new[] { 19.9, 22.1 }, new[] { Math.Round(temperatureY.Minimum, 6), Math.Round(temperatureY.Maximum, 6) });
+                Assert.Equal(new[] { 39.8, 44.2 }, new[] { Math.Round(humidityY.Minimum, 6), Math.Round(humidityY.Maximum, 6) });
+
+                // In History, a fixed scale gives way to the readings' range on Reset Plot.
+                HistorySettings history = Ui.SelectTab<HistorySettings>(app, "History");
+                Ui.AnswerFile(path);
+                Ui.Find<Button>(history, "btnLoadFile").PerformClick();
+                Ui.Answer<TemperatureScaleDialog>(d => { d.AutoScale = false; d.ScaleMin = 0; d.ScaleMax = 10; });
+                history.TPlot.Cms.Items["scaleMenuItem"].PerformClick();
+                history.TPlot.Cms.Items["resetPlotToolStripMenuItem"].PerformClick();
+                Axis historyY = history.TPlot.TempChart.ChartAreas[0].AxisY;
+                Assert.Equal(new[] { 19.55, 29.45 }, new[] { Math.Round(historyY.Minimum, 6), Math.Round(historyY.Maximum, 6) });
             });
         }
 

@@ -39,6 +39,27 @@ namespace DirecTemp.Tests
                 Ui.Answer<LogSettingsDialog>(d => d.Seconds = 9, DialogResult.Cancel);
                 PlotMenu(app, 0, "settingsToolStripMenuItem").PerformClick();
                 Assert.Equal(TimeSpan.FromSeconds(65), tab.PollInterval);
+
+                // A whole minute, typed into the seconds spinner or set in the dialog, shows as 1 min 0 s
+                // and is kept for the next start.
+                Ui.Find<NumericUpDown>(tab, "nbMinutes").Value = 0;
+                Ui.Find<NumericUpDown>(tab, "nbSeconds").Value = 60;
+                Ui.SelectTab<HumidityDeviceSettings>(app, "H1");
+                Ui.Answer<LogSettingsDialog>(d => { d.Minutes = 0; d.Seconds = 60; d.AutoLog = true; });
+                PlotMenu(app, 2, "settingsToolStripMenuItem").PerformClick();
+                EVNEZORegistry reg = new EVNEZORegistry();
+                Assert.True(reg.GetDeviceAutoLog("H1"));
+                // Auto Log, on for both sensors now, logs to these files at the next start.
+                reg.SetDeviceLogFile("T1", Ui.NewFile());
+                reg.SetDeviceLogFile("H1", Ui.NewFile());
+                app = Ui.Restart(app);
+                Assert.Equal(TimeSpan.FromMinutes(1), Ui.Find<HumidityTempSettings>(app, "T1").PollInterval);
+                Assert.Equal(TimeSpan.FromMinutes(1), Ui.Find<HumidityDeviceSettings>(app, "H1").HumidityPollInterval);
+                foreach (string name in new[] { "T1", "H1" })
+                {
+                    Control sensor = app.Controls.Find(name, true).Single();
+                    Assert.Equal(new[] { 1m, 0m }, new[] { "nbMinutes", "nbSeconds" }.Select(n => Ui.Find<NumericUpDown>(sensor, n).Value));
+                }
             });
         }
 

@@ -120,10 +120,10 @@ namespace DirecTemp.Controls
 
                 _tempPlot.PollInterval = pollInterval;
                 _tempPlot.XTickMarks = 10;
-                // ZoomToFit runs after every reading has been added, so the view covers the whole
-                // log.
-                _tempPlot.ZoomToFit();
                 _tempPlot.AutoScale = true;
+                // ZoomToFit runs after every reading has been added, so the view covers the whole
+                // log, and after AutoScale, so its redraw fits the y-axis to the log.
+                _tempPlot.ZoomToFit();
                 _tempPlot.Visible = true;
                 _tempPlot.Anchor = AnchorStyles.Top;
             }
@@ -156,8 +156,8 @@ namespace DirecTemp.Controls
 
                 _humidityPlot.PollInterval = pollInterval;
                 _humidityPlot.XTickMarks = 10;
-                _humidityPlot.ZoomToFit();
                 _humidityPlot.AutoScale = true;
+                _humidityPlot.ZoomToFit();
                 _humidityPlot.Visible = true;
                 _humidityPlot.Anchor = AnchorStyles.Bottom;
             }

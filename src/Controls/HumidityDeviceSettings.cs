@@ -1314,7 +1314,7 @@ namespace DirecTemp.Controls
             nbSeconds.Increment = 0.25M;
             nbSeconds.Location = new Point(97, 33);
             nbSeconds.Maximum = 60M;
-            nbSeconds.Minimum = 1M;
+            nbSeconds.Minimum = 0M;
             nbSeconds.Name = "nbSeconds";
             nbSeconds.Size = new Size(63, 20);
             nbSeconds.TabIndex = 2;

@@ -636,11 +636,10 @@ namespace DirecTemp.Controls
     }
 
     private void UpdateYScale() {
-      // Manual range is fixed at 0..100 here; YMin and YMax are not read.
       if (!AutoScale) {
         Axis ya = _chartArea.AxisY;
-        double min = 0;
-        double max = 100;
+        double min = (double)YMin.Convert(HumidityUnit).Value;
+        double max = (double)YMax.Convert(HumidityUnit).Value;
         // Swap if incorrect order
         if (min > max) {
           double temp = max;
@@ -662,14 +661,17 @@ namespace DirecTemp.Controls
 
     #region Plotting
     public void UpdatePlot() {
-      // These bounds start inverted, min at the largest and max at the smallest decimal, so the
-      // comparison below is false and the auto-scale block is skipped unless both get set from the
-      // data.
+      // These bounds start inverted, min at the largest and max at the smallest decimal, and are
+      // set from the readings, so the auto-scale block below is skipped only with no readings.
       decimal minvalue = new Decimal(-1, -1, -1, false, 0);
       decimal maxvalue = new Decimal(-1, -1, -1, true, 0);
 
       // Rebind to data
       humidityChart.Series[0].Points.DataBind(_readings, "ReadingDate", "ReadingValue", string.Empty);
+      foreach (HumidityReading reading in _readings) {
+        minvalue = Math.Min(minvalue, reading.ReadingValue);
+        maxvalue = Math.Max(maxvalue, reading.ReadingValue);
+      }
 
       if (maxvalue >= minvalue && AutoScale)
       {

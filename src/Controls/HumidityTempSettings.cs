@@ -592,7 +592,7 @@ namespace DirecTemp.Controls
             0,
             0});
             nbSeconds.Minimum = new decimal(new int[] {
-            1,
+            0,
             0,
             0,
             0});
@@ -748,8 +748,8 @@ namespace DirecTemp.Controls
         }
 
         /// <summary>
-        /// Lower bound applied by UpdatePollInterval. It matches the 0.25 s step and 1 s minimum of
-        /// nbSeconds, so the timer never fires faster than four times a second.
+        /// Lower bound applied by UpdatePollInterval. It matches the 0.25 s step of nbSeconds, so
+        /// the timer never fires faster than four times a second.
         /// </summary>
         private static readonly TimeSpan MinPollInterval = TimeSpan.FromSeconds(0.25);
 
@@ -1185,8 +1185,8 @@ namespace DirecTemp.Controls
         {
             LogSettingsDialog logSettings = new LogSettingsDialog(true);
             logSettings.Minutes = PollInterval.Minutes;
-            // nbSeconds and the dialog require at least 1 second, so a sub-second interval is
-            // shown as 1.
+            // The dialog requires at least 1 second, so a zero seconds part (a sub-second or
+            // whole-minute interval) is shown as 1.
             logSettings.Seconds = PollInterval.Seconds < 1 ? 1 : PollInterval.Seconds;
             logSettings.AutoLog = _autoLog;
 
@@ -1654,6 +1654,8 @@ namespace DirecTemp.Controls
             btnLog.Text = "Start &Logging";
             startToolStripMenuItem.Text = "Start Logging";
             btnLog.ForeColor = Color.Green;
+            tbComment.Enabled = true;
+            tbFilename.Enabled = true;
             ToolStripItem[] menuItem = form.devicesToolStripMenuItem.DropDownItems.Find(SerialNumber, true);
             foreach (ToolStripDropDownItem device in menuItem)
             {

@@ -797,6 +797,13 @@ namespace DirecTemp.Controls
                     tempChart.Series[0].Points.DataBind(_readings, "ReadingDate", "CelsiusReadingValue", string.Empty);
                     break;
             }
+            // The bounds of the bound values, in the plot's unit; they stay inverted with no readings.
+            foreach (TemperatureReading reading in _readings)
+            {
+                decimal value = reading.Temperature.Convert(TemperatureUnit).Value;
+                dataMin = Math.Min(dataMin, value);
+                dataMax = Math.Max(dataMax, value);
+            }
 
             if (dataMax >= dataMin)
             {

@@ -317,7 +317,7 @@ namespace Dundas.Charting.WinControl
 
             ChartArea area = ChartAreas[0];
             RectangleF plot = GetPlotRectangle(area);
-            if (!plot.Contains(mouse)
+            if (!Encloses(plot, mouse)
                 || !GetScale(area, out double xMin, out double xMax, out double yMin, out double yMax))
             {
                 return -1;
@@ -344,7 +344,7 @@ namespace Dundas.Charting.WinControl
                     double dx = p.X - mouse.X;
                     double dy = p.Y - mouse.Y;
                     double distance = dx * dx + dy * dy;
-                    if (distance <= nearestDistance && plot.Contains(p))
+                    if (distance <= nearestDistance && Encloses(plot, p))
                     {
                         nearest = j;
                         nearestDistance = distance;
@@ -353,6 +353,13 @@ namespace Dundas.Charting.WinControl
                 return nearest;
             }
             return -1;
+        }
+
+        // Unlike RectangleF.Contains, counts the right and bottom edges in: the newest point and an
+        // automatic minimum are drawn there.
+        private static bool Encloses(RectangleF plot, PointF p)
+        {
+            return p.X >= plot.Left && p.X <= plot.Right && p.Y >= plot.Top && p.Y <= plot.Bottom;
         }
     }
 
