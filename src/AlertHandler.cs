@@ -141,11 +141,13 @@ namespace DirecTemp
 			alertMsgBox = null;
 		}
 		/// <summary>
-		/// Lets a new reading or logging session send alert e-mails again.
+		/// Lets a sensor's new reading or logging session send alert e-mails again. A humidity-only
+		/// sensor has no temperature alerts.
 		/// </summary>
-		public static void ResetEmailAlert() {
-			TemperatureAlerts.ResetEmailAlert();
-			DirecTemp.Model.HumidityAlerts.ResetEmailAlert();
+		public static void ResetEmailAlert(TemperatureAlerts temperature, DirecTemp.Model.HumidityAlerts humidity) {
+			if (temperature != null)
+				temperature.ResetEmailAlert();
+			humidity.ResetEmailAlert();
 		}
 		public void SoundAlert(TemperatureAlertEventArgs args) {
 			// Play runs asynchronously and loads the file named by Sound; a path that cannot be

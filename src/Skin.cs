@@ -168,10 +168,10 @@ public class Skin {
                 bmp = (Bitmap)rm.GetObject("About");
                 this.AboutImage = bmp;
 
-                bmp = (Bitmap)rm.GetObject("HeaderRight");
+                bmp = (Bitmap)rm.GetObject("HeaderLeft");
                 this.HeaderLeftImage = bmp;
 
-                bmp = (Bitmap)rm.GetObject("HeaderLeft");
+                bmp = (Bitmap)rm.GetObject("HeaderRight");
                 this.HeaderRightImage = bmp;
 
                 // The icon setter is private, so this constructor is the only place the icon is

@@ -34,24 +34,24 @@ namespace DirecTemp
         private string email;
 
         /// <summary>
-        /// Static, so this state is shared by every TemperatureAlerts instance, that is, by all
-        /// sensors. It records the type of the last alert that sent, or would send, an e-mail.
+        /// Kept per instance, that is, per sensor. It records the type of the last alert that
+        /// sent, or would send, an e-mail.
         /// </summary>
-        private static AlertType lastEmailAlert = AlertType.Invalid;
+        private AlertType lastEmailAlert = AlertType.Invalid;
 
         /// <summary>
         /// Start values that any real reading replaces: MinValue for the maximum and MaxValue for
         /// the minimum. Test resets them to these values when temperatures return to normal.
         /// </summary>
-        private static decimal maxAlertTemperature = decimal.MinValue;
-        private static decimal minAlertTemperature = decimal.MaxValue;
+        private decimal maxAlertTemperature = decimal.MinValue;
+        private decimal minAlertTemperature = decimal.MaxValue;
 
         /// <summary>
-        /// Static like the extremes above. They keep the time of the most extreme reading since the
-        /// last return to normal.
+        /// Per sensor like the extremes above. They keep the time of the most extreme reading
+        /// since the last return to normal.
         /// </summary>
-        private static DateTime maxAlertTemperatureTime;
-        private static DateTime minAlertTemperatureTime;
+        private DateTime maxAlertTemperatureTime;
+        private DateTime minAlertTemperatureTime;
 
         private string smtpServer;
         private string smtpPort;
@@ -205,9 +205,9 @@ namespace DirecTemp
         #region Public
 
         /// <summary>
-        /// Clears the e-mail state shared by all sensors, so the next alert sends an e-mail again.
+        /// Clears this sensor's e-mail state, so its next alert sends an e-mail again.
         /// </summary>
-        public static void ResetEmailAlert()
+        public void ResetEmailAlert()
         {
             lastEmailAlert = AlertType.Invalid;
         }
@@ -406,7 +406,7 @@ namespace DirecTemp
         {
             AlertType retVal = AlertType.Invalid;
 
-            // Nothing is raised, and the static state is untouched, unless at least one
+            // Nothing is raised, and the alert state is untouched, unless at least one
             // notification flag is set and the reading needs action.
             if (IsAlertOn && FireAlert(c))
             {
@@ -503,8 +503,8 @@ namespace DirecTemp
 
 
                 args.Alias = alias;
-                // These times are static and are not cleared on recovery, so they may belong to an
-                // earlier excursion.
+                // These times are not cleared on recovery, so they may belong to an earlier
+                // excursion.
                 args.MaxTemperatureAlertTime = maxAlertTemperatureTime;
                 args.MinTemperatureAlertTime = minAlertTemperatureTime;
 
@@ -513,9 +513,9 @@ namespace DirecTemp
 
                 args.SmtpAuthorization = smtpAuthorization;
                 args.Server = SmtpServer;
-                // The port must be numeric text. int.Parse throws on an empty or non-numeric
-                // value, and the exception leaves Test before the event is raised.
-                args.Port = int.Parse(smtpPort);
+                // A port that is empty or not numeric is taken as 25, as the alert dialog shows it.
+                int port;
+                args.Port = int.TryParse(smtpPort, out port) ? port : 25;
                 args.User = smtpUser;
                 args.Password = smtpPassword;
                 

@@ -13,7 +13,7 @@ namespace DirecTemp
 		#region Constants
 
 		/// <summary>
-		/// mcRead and mcReadEx always allocate and copy exactly this many bytes, whatever the
+		/// mcRead and mcReadEx always allocate and return exactly this many bytes, whatever the
 		/// device's input report length.
 		/// </summary>
 		public const int BUFFER_SIZE = 17;			// Buffer length for Read and Write method calls
@@ -229,10 +229,11 @@ namespace DirecTemp
 
 			try
 			{
-				Read(handle, ptrHid);
-				
-				for(int i = 0; i < BUFFER_SIZE; i++) 
-					recv[i] =  Marshal.ReadByte(ptrHid, i);
+				// Without a report the buffer is left unwritten, and the caller gets the all-zero
+				// array.
+				if (Read(handle, ptrHid))
+					for(int i = 0; i < BUFFER_SIZE; i++) 
+						recv[i] =  Marshal.ReadByte(ptrHid, i);
 			}
 			catch(Exception e)
 			{
@@ -272,16 +273,15 @@ namespace DirecTemp
 		public byte[] mcReadEx(uint vendorId, uint productId)
 		{
 			// Same handling as mcRead: fixed size, freed in finally, all-zero array after a thrown
-			// error.
+			// error or a failed read.
 			byte[] recv = new byte[BUFFER_SIZE];
 			IntPtr ptrHid = Marshal.AllocHGlobal(BUFFER_SIZE);
 
 			try
 			{
-				ReadEx(vendorId, productId, ptrHid);
-				
-				for(int i = 0; i < BUFFER_SIZE; i++) 
-					recv[i] =  Marshal.ReadByte(ptrHid, i);
+				if (ReadEx(vendorId, productId, ptrHid))
+					for(int i = 0; i < BUFFER_SIZE; i++) 
+						recv[i] =  Marshal.ReadByte(ptrHid, i);
 			}
 			catch(Exception e)
 			{

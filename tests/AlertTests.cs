@@ -100,20 +100,41 @@ namespace DirecTemp.Tests
         }
 
         [Fact]
-        public void EmailGoesOncePerSpellAndAgainAfterAReset()
+        public void EmailGoesOncePerSpellOfEachSensorAndAgainAfterAReset()
         {
-            TemperatureAlerts alerts = new TemperatureAlerts("E1");
-            alerts.HighAlertTemperature = 30;
-            alerts.HighAlertEmail = true;
-            List<AlertNotification> sent = new List<AlertNotification>();
-            alerts.alertEvent += (s, e) => sent.Add(e.Notify);
-            AlertHandler.ResetEmailAlert();
-            alerts.Test(31, DateTime.Now);
-            alerts.Test(32, DateTime.Now);
-            AlertHandler.ResetEmailAlert();
-            alerts.Test(33, DateTime.Now);
-            Assert.Equal(new[] { AlertNotification.EmailAlert, AlertNotification.None, AlertNotification.EmailAlert }, sent.ToArray());
-            AlertHandler.ResetEmailAlert();
+            TemperatureAlerts first = new TemperatureAlerts("E1"), second = new TemperatureAlerts("E2");
+            List<string> sent = new List<string>();
+            foreach (TemperatureAlerts alerts in new[] { first, second })
+            {
+                alerts.HighAlertTemperature = 30;
+                alerts.HighAlertEmail = true;
+                // An empty port is taken as 25, as the alert dialog shows it.
+                alerts.SmtpPort = "";
+                alerts.alertEvent += (s, e) => sent.Add(string.Join(" ", ((TemperatureAlerts)s).SerialNumber, e.Type, e.Notify, e.Port, e.MaxAlertTemp));
+            }
+            first.Test(31, DateTime.Now);
+            first.Test(32, DateTime.Now);
+            // Another sensor's reading in range is no return to normal; the first sensor's is, with its own peak.
+            second.Test(25, DateTime.Now);
+            second.Test(35, DateTime.Now);
+            first.Test(25, DateTime.Now);
+            AlertHandler.ResetEmailAlert(second, new HumidityAlerts("E2"));
+            second.Test(36, DateTime.Now);
+            Assert.Equal(new[] { "E1 HighAlert EmailAlert 25 0", "E1 HighAlert None 25 0", "E2 HighAlert EmailAlert 25 0",
+                "E1 NormalAlert EmailAlert 25 32", "E2 HighAlert EmailAlert 25 0" }, sent);
+
+            HumidityAlerts dry = new HumidityAlerts("H1"), damp = new HumidityAlerts("H2");
+            sent.Clear();
+            foreach (HumidityAlerts alerts in new[] { dry, damp })
+            {
+                alerts.LowAlertHumidity = 30;
+                alerts.LowAlertEmail = true;
+                alerts.alertEvent += (s, e) => sent.Add(((HumidityAlerts)s).SerialNumber + " " + e.Type + " " + e.MinAlertHumidity);
+            }
+            dry.Test(20, DateTime.Now);
+            damp.Test(45, DateTime.Now);
+            dry.Test(45, DateTime.Now);
+            Assert.Equal(new[] { "H1 LowAlert 0", "H1 NormalAlert 20" }, sent);
         }
 
         [Fact]

@@ -23,6 +23,9 @@ namespace DirecTemp.Tests
                 Ui.AnswerFile(path);
                 Ui.Find<Button>(tab, "btnLog").PerformClick();
                 Assert.Equal("Stop Logging", ((ToolStripMenuItem)app.devicesToolStripMenuItem.DropDownItems[0]).DropDownItems["LogMenu"].Text);
+                // Browsing for another file and cancelling leaves the log running.
+                Ui.AnswerFile(null);
+                Ui.Find<Button>(tab, "btnFile").PerformClick();
                 Ui.WaitFor(() => File.Exists(path) && new LogData(path, true).TempReadings.Count == 2);
                 Ui.Find<Button>(tab, "btnLog").PerformClick();
                 Assert.True(Ui.Find<RichTextBox>(tab, "tbComment").Enabled && Ui.Find<TextBox>(tab, "tbFilename").Enabled);
@@ -52,7 +55,11 @@ namespace DirecTemp.Tests
                 reg.SetDeviceLogFile("H1", path);
                 reg.SetDevicePollInterval("H1", TimeSpan.FromSeconds(1));
                 DirecTempApp app = Ui.ShowApp();
-                Assert.True(Ui.Find<HumidityDeviceSettings>(app, "H1").IsLogging);
+                HumidityDeviceSettings tab = Ui.SelectTab<HumidityDeviceSettings>(app, "H1");
+                Assert.True(tab.IsLogging);
+                Ui.AnswerFile(null);
+                Ui.Find<Button>(tab, "btnFile").PerformClick();
+                Assert.True(tab.IsLogging);
                 Ui.WaitFor(() => File.Exists(path) && new LogData(path, true).HumidityReadings.Count >= 2);
                 app.Close();
             });

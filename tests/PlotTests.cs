@@ -131,6 +131,9 @@ namespace DirecTemp.Tests
                 DirecTempApp app = Ui.StartApp();
                 HistorySettings history = Ui.SelectTab<HistorySettings>(app, "History");
                 Assert.False(history.TPlot.Visible);
+                // With no log loaded yet, Reset Plot and a unit have nothing to reload.
+                history.TPlot.Cms.Items["resetPlotToolStripMenuItem"].PerformClick();
+                ((ToolStripMenuItem)history.TPlot.Cms.Items["measurementToolStripMenuItem"]).DropDownItems["celciusToolStripMenuItem"].PerformClick();
                 Ui.AnswerFile(path);
                 Ui.Find<Button>(history, "btnLoadFile").PerformClick();
                 Assert.Equal(File.ReadAllText(path).Replace("\r", ""), Ui.Find<RichTextBox>(history, "historyReadings").Text.Replace("\r", ""));
@@ -149,6 +152,36 @@ namespace DirecTemp.Tests
                 Assert.False(history.TPlot.Visible);
                 Assert.False(history.HPlot.Visible);
                 Assert.Equal("", Ui.Find<RichTextBox>(history, "historyReadings").Text);
+
+                // A History control with only a humidity plot switches units and loads the log.
+                HistorySettings humidityOnly = new HistorySettings("Humidity History", new HumidityPlot(""));
+                app.Controls.Add(humidityOnly);
+                humidityOnly.SwitchUnits(TemperatureUnit.Fahrenheit);
+                Ui.AnswerFile(path);
+                Ui.Find<Button>(humidityOnly, "btnLoadFile").PerformClick();
+                Assert.Equal(10, humidityOnly.HPlot.NumReadings);
+            });
+        }
+
+        [Fact]
+        public void PlotsTakeAGivenMenuAndKeepTheNewestReadingsWhenSensorsShareTheRoom()
+        {
+            Ui.Run(() =>
+            {
+                ContextMenuStrip menu = new ContextMenuStrip();
+                TemperaturePlot temperature = new TemperaturePlot();
+                HumidityPlot humidity = new HumidityPlot("H1");
+                temperature.Cms = menu;
+                humidity.Cms = menu;
+                Assert.Same(menu, temperature.ContextMenuStrip);
+                Assert.Same(menu, humidity.ContextMenuStrip);
+
+                for (int i = 0; i < 5000; i++)
+                    humidity.AddReading(new HumidityReading(Start.AddSeconds(i), i / 100m));
+                humidity.UpdateMaxSize(2);
+                humidity.UpdatePlot();
+                Assert.Equal(3750, humidity.NumReadings);
+                Assert.Equal(49.99, humidity.HumidityChart.Series[0].Points[3749].YValues[0]);
             });
         }
 

@@ -105,7 +105,7 @@ namespace DirecTemp.Tests
 
         /// <summary>
         /// Answers the next file dialog with a path, as a user typing the name and pressing
-        /// Open or Save.
+        /// Open or Save; with no path, as a user pressing Cancel.
         /// </summary>
         public static void AnswerFile(string path)
         {
@@ -117,6 +117,11 @@ namespace DirecTemp.Tests
                 if (dialog == null)
                     return;
                 timer.Dispose();
+                if (path == null)
+                {
+                    dialog.Controls.OfType<Button>().Single(b => b.Text == "Cancel").PerformClick();
+                    return;
+                }
                 dialog.Controls.OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
                 dialog.Controls.OfType<Button>().Single(b => b.Text == "Save" || b.Text == "Open").PerformClick();
             };

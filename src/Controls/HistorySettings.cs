@@ -92,6 +92,10 @@ namespace DirecTemp.Controls
             // readings can be measured.
             TimeSpan pollInterval = TimeSpan.FromSeconds(1);
 
+            // Before any log has been loaded there is nothing to plot.
+            if (_plot == null)
+                return;
+
             if (_tempPlot != null)
             {
                 // The plot is cleared before readings are added, so reloading the same log (on a
@@ -252,7 +256,9 @@ namespace DirecTemp.Controls
 
                 // The selected file is copied to the temp folder and all later reads use that
                 // copy. A temp file with the same name is overwritten.
-                File.Copy(fullpath, Path.GetTempPath() + ofd.SafeFileName, true);
+                // A file already in the temp folder is read where it is.
+                if (Path.GetFullPath(fullpath) != Path.GetFullPath(Path.GetTempPath() + ofd.SafeFileName))
+                    File.Copy(fullpath, Path.GetTempPath() + ofd.SafeFileName, true);
 
                 string logPath = Path.GetTempPath() + ofd.SafeFileName;
 
@@ -266,7 +272,8 @@ namespace DirecTemp.Controls
                     AddHumidityPlot();
                     
                     _humidityPlot.Visible = true;
-                    _tempPlot.Visible = true;
+                    if (_tempPlot != null)
+                        _tempPlot.Visible = true;
                 }
                 
                 FileInfo fileInfo = new FileInfo(logPath);
@@ -293,6 +300,7 @@ namespace DirecTemp.Controls
                 
                 LoadPlotData();
             }
+            ofd.Dispose();
         }
 
         private void AddHumidityPlot()
@@ -398,7 +406,8 @@ namespace DirecTemp.Controls
         {
             // The unit is switched before the reload, so the readings are redrawn in the new unit
             // from the log data.
-            _tempPlot.SwitchUnit(unit);
+            if (_tempPlot != null)
+                _tempPlot.SwitchUnit(unit);
             LoadPlotData();
         }
 

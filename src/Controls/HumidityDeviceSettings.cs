@@ -708,7 +708,7 @@ namespace DirecTemp.Controls
                 // The Save button appears once a read session starts, so the collected readings
                 // can be written to a chosen file.
                 _buttonSave.Visible = true;
-                AlertHandler.ResetEmailAlert();
+                AlertHandler.ResetEmailAlert(null, _humidityAlerts);
                 _isReading = true;
                 registryService.SetDeviceState(SerialNumber, "Read");
                 btnPoll.Text = "&Stop";
@@ -759,8 +759,8 @@ namespace DirecTemp.Controls
         }
 
         /// <summary>
-        /// Returns false on cancel, which also clears the logging flag and pending data. This lets
-        /// the prompt loop in Log stop.
+        /// Returns false on cancel, which before a log starts also clears the logging flag and
+        /// pending data. This lets the prompt loop in Log stop; a running log is left as it is.
         /// </summary>
         private bool GetLogFile()
         {
@@ -791,6 +791,8 @@ namespace DirecTemp.Controls
             }
             else
             {
+                if (_isLogging)
+                    return false;
                 _isLogging = false;
                 _humidityLogData.HasNewData = false;
                 return false;
@@ -882,7 +884,7 @@ namespace DirecTemp.Controls
                 }
                 _humidityLogData.DeviceInfo = tbFirmware.Text;
                 StartTimerHumidity();
-                AlertHandler.ResetEmailAlert();
+                AlertHandler.ResetEmailAlert(null, _humidityAlerts);
             }
             return _isLogging;
         }
@@ -972,7 +974,7 @@ namespace DirecTemp.Controls
         {
             var res = GetReadFile();
             if (!res) return;          
-            if (_humidityReadData.FileName.Equals("temporaryReadHumidity.csv"))
+            if (Path.GetFullPath(_humidityReadData.FileName).Equals(Path.GetFullPath("temporaryReadHumidity" + SerialNumber + ".csv")))
             {
                 _humidityReadData.HasNewData = false;
             }
@@ -1056,6 +1058,7 @@ namespace DirecTemp.Controls
             if (disposing && (components != null))
             {
                 components.Dispose();
+                timer.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -389,7 +389,7 @@ namespace DirecTemp.Controls
     }
 
     public ContextMenuStrip Cms {
-      set { contextMenuStrip1 = new ContextMenuStrip(value.Container); }
+      set { contextMenuStrip1 = value; ContextMenuStrip = value; }
       get { return contextMenuStrip1; }
     }
 
@@ -712,7 +712,7 @@ namespace DirecTemp.Controls
 
       // delete extra readings
       if (_readings.Count > MaxListSize) {
-        _readings.RemoveRange(MaxListSize, _readings.Count - MaxListSize);
+        _readings.RemoveRange(0, _readings.Count - MaxListSize);
       }
     }
 

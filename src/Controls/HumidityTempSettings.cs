@@ -112,6 +112,7 @@ namespace DirecTemp.Controls
             if (disposing && (components != null))
             {
                 components.Dispose();
+                timer.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -1451,7 +1452,7 @@ namespace DirecTemp.Controls
         	EVNEZORegistry reg = new EVNEZORegistry();
             DirecTempApp form = (DirecTempApp)this.ParentForm;
             this._buttonSave.Visible = true;
-            AlertHandler.ResetEmailAlert();
+            AlertHandler.ResetEmailAlert(_tempAlerts, _humidityAlerts);
             IsReading = true;
             reg.SetDeviceState(SerialNumber, "Read");
             this.btnPoll.Text = "&Stop";
@@ -1565,8 +1566,9 @@ namespace DirecTemp.Controls
         }
 
         /// <summary>
-        /// OverwritePrompt is off because logging appends to an existing file. Cancelling clears
-        /// the logging flag and pending data so that no empty log starts.
+        /// OverwritePrompt is off because logging appends to an existing file. Cancelling before a
+        /// log starts clears the logging flag and pending data so that no empty log starts; a
+        /// running log is left as it is.
         /// </summary>
         bool GetLogFile()
         {
@@ -1593,6 +1595,8 @@ namespace DirecTemp.Controls
             }
             else
             {
+                if (IsLogging)
+                    return false;
                 IsLogging = false;
                 _logData.HasNewData = false;
                 return false;
@@ -1636,7 +1640,8 @@ namespace DirecTemp.Controls
             }
             else
             {
-                TurnLogginOn();
+                if (!TurnLogginOn())
+                    return false;
                 TurnReadingOn();
                 pollHumidityToolStripMenuItem.Text = this.pollToolStripMenuItem.Text;
                 startHumidityToolStripMenuItem.Text = this.startToolStripMenuItem.Text;
@@ -1705,7 +1710,7 @@ namespace DirecTemp.Controls
             // written to this log.
             _logData.DeviceInfo = this.tbFirmware.Text;
             StartTimer();
-            AlertHandler.ResetEmailAlert();
+            AlertHandler.ResetEmailAlert(_tempAlerts, _humidityAlerts);
             return true;
         }
 
@@ -1826,7 +1831,7 @@ namespace DirecTemp.Controls
             if (!success) return;
 
             // Are you trying to save the temporary file, just bail
-            if (_readData.FileName.Equals("temporaryReadHumidity.csv"))
+            if (Path.GetFullPath(_readData.FileName).Equals(Path.GetFullPath("temporaryReadHumidity" + SerialNumber + ".csv")))
             {
                 _readData.HasNewData = false;
             }

@@ -375,7 +375,8 @@ namespace DirecTemp.Controls
         {
             get { return contextMenuStrip1; }
             set {
-                contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(value.Container);
+                contextMenuStrip1 = value;
+                this.ContextMenuStrip = value;
             }
         }
 

@@ -26,18 +26,18 @@ namespace DirecTemp.Model
 
 
 		/// <summary>
-		/// These fields are static, so the alert state, the extremes and their times are shared by
-		/// every instance in the process, not kept per device.
+		/// The alert state, the extremes and their times are kept per instance, that is, per
+		/// device.
 		/// </summary>
-		private static AlertType lastEmailAlert = AlertType.Invalid;
+		private AlertType lastEmailAlert = AlertType.Invalid;
 		/// <summary>
 		/// The sentinels make the first alert reading always replace them: any value beats MinValue
 		/// for the maximum and MaxValue for the minimum.
 		/// </summary>
-		private static decimal maxAlertHumidity = Decimal.MinValue;
-		private static decimal minAlertHumidity = Decimal.MaxValue;
-		private static DateTime maxAlertHumidityTime = DateTime.MinValue;
-		private static DateTime minAlertHumidityTime = DateTime.MaxValue;
+		private decimal maxAlertHumidity = Decimal.MinValue;
+		private decimal minAlertHumidity = Decimal.MaxValue;
+		private DateTime maxAlertHumidityTime = DateTime.MinValue;
+		private DateTime minAlertHumidityTime = DateTime.MaxValue;
 		
 		private string smtpServer;
 		private string smtpPort;
@@ -165,9 +165,9 @@ namespace DirecTemp.Model
 		}
 
 		/// <summary>
-		/// Clears the e-mail state shared by all sensors, so the next alert sends an e-mail again.
+		/// Clears this device's e-mail state, so its next alert sends an e-mail again.
 		/// </summary>
-		public static void ResetEmailAlert()
+		public void ResetEmailAlert()
 		{
 			lastEmailAlert = AlertType.Invalid;
 		}
@@ -429,9 +429,10 @@ namespace DirecTemp.Model
 
 					args.SmtpAuthorization = smtpAuthorization;
 					args.Server = SmtpServer;
-					// A port that is not numeric, or is null, throws here before the event is
-					// raised.
-					args.Port = int.Parse(smtpPort);
+					// A port that is not numeric, or is null, is taken as 25, as the alert dialog
+					// shows it.
+					int port;
+					args.Port = int.TryParse(smtpPort, out port) ? port : 25;
 					args.User = smtpUser;
 					args.Password = smtpPassword;
 

@@ -105,7 +105,8 @@ namespace DirecTemp.Model
 
         public override int GetHashCode()
         {
-            return Value.GetHashCode();
+            // Taken in Celsius, so equal temperatures in different units hash alike.
+            return Convert(TemperatureUnit.Celsius).Value.GetHashCode();
         }
     }
 }
