@@ -254,13 +254,13 @@ namespace DirecTemp.Controls
 
                 string fullpath = ofd.FileName;
 
-                // The selected file is copied to the temp folder and all later reads use that
-                // copy. A temp file with the same name is overwritten.
-                // A file already in the temp folder is read where it is.
-                if (Path.GetFullPath(fullpath) != Path.GetFullPath(Path.GetTempPath() + ofd.SafeFileName))
-                    File.Copy(fullpath, Path.GetTempPath() + ofd.SafeFileName, true);
-
                 string logPath = Path.GetTempPath() + ofd.SafeFileName;
+
+                // The selected file is copied to the temp folder and all later reads use that
+                // copy. A temp file with the same name is overwritten; a file already in the temp
+                // folder is read where it is.
+                if (Path.GetFullPath(fullpath) != Path.GetFullPath(logPath))
+                    File.Copy(fullpath, logPath, true);
 
                 // Resolve the temperature/humidity plots are available
                 // based upon the LOG contents
