@@ -260,7 +260,20 @@ namespace DirecTemp.Controls
                 // copy. A temp file with the same name is overwritten; a file already in the temp
                 // folder is read where it is.
                 if (Path.GetFullPath(fullpath) != Path.GetFullPath(logPath))
-                    File.Copy(fullpath, logPath, true);
+                {
+                    try
+                    {
+                        File.Copy(fullpath, logPath, true);
+                    }
+                    catch (IOException ex)
+                    {
+                        // A file held open by another program is shown as an error, and nothing
+                        // is loaded.
+                        MessageBox.Show(ex.Message);
+                        ofd.Dispose();
+                        return;
+                    }
+                }
 
                 // Resolve the temperature/humidity plots are available
                 // based upon the LOG contents
