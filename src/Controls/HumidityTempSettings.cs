@@ -102,7 +102,7 @@ namespace DirecTemp.Controls
         private bool _isLogging;
         private bool _autoLog;
 
-        private nint _devHandle;
+        private IntPtr _devHandle;
 
         private TemperatureAlerts _tempAlerts;
         private HumidityAlerts _humidityAlerts;
@@ -768,7 +768,7 @@ namespace DirecTemp.Controls
             }
         }
 
-        public nint DevHandle
+        public IntPtr DevHandle
         {
             get { return _devHandle; }
             set { _devHandle = value; }
@@ -799,7 +799,7 @@ namespace DirecTemp.Controls
         /// Registry settings must load before the LogData objects are built, because the stored log
         /// file name and auto-save count are copied into them afterwards.
         /// </summary>
-        public HumidityTempSettings(nint handle, string sn, string alias, bool calibrate, TemperaturePlot tPlot, HumidityPlot hPlot)
+        public HumidityTempSettings(IntPtr handle, string sn, string alias, bool calibrate, TemperaturePlot tPlot, HumidityPlot hPlot)
         {
             InitializeComponent();
             _devHandle = handle;
@@ -934,7 +934,7 @@ namespace DirecTemp.Controls
         /// </summary>
         public void SendDeviceCommand(byte cmd)
         {
-            nint handle = _hid.GetDeviceHandle(SerialNumber);
+            IntPtr handle = _hid.GetDeviceHandle(SerialNumber);
             if (handle != System.IntPtr.Zero)
             {
                 byte[] cmdBuffer = new byte[16];
@@ -954,7 +954,7 @@ namespace DirecTemp.Controls
         /// </summary>
         public void SendDeviceCommand(byte[] cmd)
         {
-            nint handle = _hid.GetDeviceHandle(SerialNumber);
+            IntPtr handle = _hid.GetDeviceHandle(SerialNumber);
             if (handle != System.IntPtr.Zero)
             {
                 byte[] cmdBuffer = new byte[16];
@@ -1006,20 +1006,20 @@ namespace DirecTemp.Controls
         }
 
         /// <summary>
-        /// Handles one input report. Byte 1 selects the report type. Only the sample report (char
-        /// 50) and the version report (char 86) are acted on.
+        /// Handles one input report. Byte 1 selects the report type. Only the sample report ('2')
+        /// and the version report ('V') are acted on.
         /// </summary>
         public void ReadDevice(string sn)
         {
-            nint handle = _hid.GetDeviceHandle(sn);
+            IntPtr handle = _hid.GetDeviceHandle(sn);
             if (handle != System.IntPtr.Zero)
             {
                 byte[] buffer = _hid.mcRead(handle);
                 switch ((char)buffer[1])
                 {
-                    case (char)49:
+                    case '1':
                         break;
-                    case (char)50:
+                    case '2':
                         // skip the status bite
                         // read till until we have crlf then parse it
                         if (!IsReading && !IsLogging)
@@ -1109,11 +1109,11 @@ namespace DirecTemp.Controls
                         _tempPlot.UpdatePlot();
                         _humidityPlot.UpdatePlot();
                         break;
-                    case (char)51:
+                    case '3':
                         break;
-                    case (char)52:
+                    case '4':
                         break;
-                    case (char)86:
+                    case 'V':
                         string returnString = "";
                         int i = 2;
                         // Scans the payload bytes from offset 2, skipping zero padding. The
@@ -1337,7 +1337,7 @@ namespace DirecTemp.Controls
         /// </summary>
         private void timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            SendDeviceCommand((byte)0x32);
+            SendDeviceCommand(0x32);
         }
 
         /// <summary>
@@ -1640,7 +1640,7 @@ namespace DirecTemp.Controls
             }
             else
             {
-                if (!TurnLogginOn())
+                if (!TurnLoggingOn())
                     return false;
                 TurnReadingOn();
                 pollHumidityToolStripMenuItem.Text = this.pollToolStripMenuItem.Text;
@@ -1678,7 +1678,7 @@ namespace DirecTemp.Controls
         /// Keeps asking for a file until a name is set. Cancelling the dialog aborts logging before
         /// any state changes. The comment and file fields are locked while a log is active.
         /// </summary>
-        bool TurnLogginOn()
+        bool TurnLoggingOn()
         {
             EVNEZORegistry reg = new EVNEZORegistry();
             DirecTempApp form = (DirecTempApp)this.ParentForm;
