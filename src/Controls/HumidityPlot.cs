@@ -118,11 +118,11 @@ namespace DirecTemp.Controls
       this.humidityChart.BackColor = System.Drawing.Color.WhiteSmoke;
       this.humidityChart.BackGradientEndColor = System.Drawing.Color.White;
       this.humidityChart.BackGradientType = Dundas.Charting.WinControl.GradientType.TopBottom;
-      this.humidityChart.BorderLineColor = System.Drawing.Color.FromArgb(((int)(((byte)(26)))), ((int)(((byte)(59)))), ((int)(((byte)(105)))));
+      this.humidityChart.BorderLineColor = System.Drawing.Color.FromArgb(26, 59, 105);
       this.humidityChart.BorderLineStyle = Dundas.Charting.WinControl.ChartDashStyle.Solid;
       this.humidityChart.BorderSkin.FrameBackColor = System.Drawing.Color.CornflowerBlue;
       this.humidityChart.BorderSkin.FrameBackGradientEndColor = System.Drawing.Color.CornflowerBlue;
-      this.humidityChart.BorderSkin.FrameBorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(100)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
+      this.humidityChart.BorderSkin.FrameBorderColor = System.Drawing.Color.FromArgb(100, 0, 0, 0);
       this.humidityChart.BorderSkin.FrameBorderWidth = 2;
       this.humidityChart.BorderSkin.PageColor = System.Drawing.Color.AliceBlue;
       // 
@@ -131,8 +131,8 @@ namespace DirecTemp.Controls
       chartArea1.Area3DStyle.WallWidth = 0;
       chartArea1.AxisX.LabelStyle.Font = new System.Drawing.Font("Trebuchet MS", 8.25F, System.Drawing.FontStyle.Bold);
       chartArea1.AxisX.LabelStyle.Format = "HH:mm:ss";
-      chartArea1.AxisX.LineColor = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
-      chartArea1.AxisX.MajorGrid.LineColor = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
+      chartArea1.AxisX.LineColor = System.Drawing.Color.FromArgb(64, 64, 64, 64);
+      chartArea1.AxisX.MajorGrid.LineColor = System.Drawing.Color.FromArgb(64, 64, 64, 64);
       chartArea1.AxisY.LabelStyle.Format = "N2";
       chartArea1.AxisY.MajorGrid.Enabled = false;
       chartArea1.AxisY.MajorGrid.LineColor = System.Drawing.Color.Silver;
@@ -142,7 +142,7 @@ namespace DirecTemp.Controls
       chartArea1.AxisY.StartFromZero = false;
       chartArea1.AxisY.Title = "Humidity(%RH)";
       chartArea1.BackColor = System.Drawing.Color.White;
-      chartArea1.BorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(26)))), ((int)(((byte)(59)))), ((int)(((byte)(105)))));
+      chartArea1.BorderColor = System.Drawing.Color.FromArgb(26, 59, 105);
       chartArea1.BorderStyle = Dundas.Charting.WinControl.ChartDashStyle.Solid;
       chartArea1.Name = "Default";
       chartArea1.Position.Auto = false;
@@ -156,7 +156,7 @@ namespace DirecTemp.Controls
       // Legend1
       // 
       legend1.BackColor = System.Drawing.Color.White;
-      legend1.BorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(26)))), ((int)(((byte)(59)))), ((int)(((byte)(105)))));
+      legend1.BorderColor = System.Drawing.Color.FromArgb(26, 59, 105);
       legend1.Enabled = false;
       legend1.Name = "Default";
       legend1.ShadowOffset = 2;
@@ -167,7 +167,7 @@ namespace DirecTemp.Controls
       // 
       // Series1
       // 
-      series1.BorderColor = System.Drawing.Color.FromArgb(((int)(((byte)(26)))), ((int)(((byte)(59)))), ((int)(((byte)(105)))));
+      series1.BorderColor = System.Drawing.Color.FromArgb(26, 59, 105);
       series1.BorderWidth = 2;
       series1.ChartType = "Line";
       series1.Name = "Humidity";
@@ -573,23 +573,19 @@ namespace DirecTemp.Controls
 
       // The poll interval is multiplied by the number of sample points minus 1
       // because there are N-1 transitions for N points (unless N is less than 1)
-      long pi = PollInterval.Ticks * (NumPlotPoints - 1);
-      TimeSpan pis = new TimeSpan(pi);
+      long ticks = PollInterval.Ticks * (NumPlotPoints - 1);
+      TimeSpan time = new TimeSpan(ticks);
 
       // Calculate what part of time axis to display
       DateTime start, end;
       // First anchors the window's left edge at the reference reading and extends forward; Last
       // anchors its right edge there and extends backward.
       if (XReference == ReferencePointType.First) {
-        DirecTemp.Model.HumidityReading temp;
-        temp = _readings[ReferencePoint];
-        start = temp.ReadingDate;
-        end = start + pis;
+        start = _readings[ReferencePoint].ReadingDate;
+        end = start + time;
       } else {
-        DirecTemp.Model.HumidityReading temp;
-        temp = _readings[ReferencePoint];
-        end = temp.ReadingDate;
-        start = end - pis;
+        end = _readings[ReferencePoint].ReadingDate;
+        start = end - time;
       }
       Axis xa = _chartArea.AxisX;
       xa.Minimum = start.ToOADate();
@@ -598,7 +594,7 @@ namespace DirecTemp.Controls
       // Tick spacing is the window divided into XTickMarks parts; e.g. 79 s over 5 marks gives
       // 15.8 s per tick, which picks the "HH:mm:ss" label format below. XTickMarks must not be
       // zero.
-      TimeSpan ts = new TimeSpan(pi / XTickMarks);
+      TimeSpan ts = new TimeSpan(ticks / XTickMarks);
 
       // record the first reading data and the last reading date        
       _firstReadingDate = start.ToOADate() - ts.TotalSeconds;
@@ -621,8 +617,7 @@ namespace DirecTemp.Controls
       _series.MarkerStyle = NumPlotPoints >= LinePlotPoints ? MarkerStyle.None : MarkerStyle.Diamond;
 
       // calculate first date and recent date
-      DirecTemp.Model.HumidityReading firstReadings = _readings[0];
-      DateTime firstDate = firstReadings.ReadingDate;
+      DateTime firstDate = _readings[0].ReadingDate;
       DateTime recentDate = _readings[NumReadings - 1].ReadingDate;
 
       // Buttons are enabled only when readings exist beyond the visible window on that side,
@@ -663,8 +658,8 @@ namespace DirecTemp.Controls
     public void UpdatePlot() {
       // These bounds start inverted, min at the largest and max at the smallest decimal, and are
       // set from the readings, so the auto-scale block below is skipped only with no readings.
-      decimal minvalue = new Decimal(-1, -1, -1, false, 0);
-      decimal maxvalue = new Decimal(-1, -1, -1, true, 0);
+      decimal minvalue = decimal.MaxValue;
+      decimal maxvalue = decimal.MinValue;
 
       // Rebind to data
       humidityChart.Series[0].Points.DataBind(_readings, "ReadingDate", "ReadingValue", string.Empty);

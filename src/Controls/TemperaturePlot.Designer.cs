@@ -720,11 +720,8 @@ namespace DirecTemp.Controls
             _series.MarkerStyle = this.NumPlotPoints >= LinePlotPoints ? MarkerStyle.None : MarkerStyle.Circle;
 
             // determine whether scroll and zoom buttons should be enabled
-            TemperatureReading entry = _readings[0];
-            DateTime utcFirstDate = entry.ReadingDate;
-
-            TemperatureReading entry2 = _readings[this.NumReadings - 1];
-            DateTime utcLastDate = entry2.ReadingDate;
+            DateTime utcFirstDate = _readings[0].ReadingDate;
+            DateTime utcLastDate = _readings[this.NumReadings - 1].ReadingDate;
 
             scrollStart.Enabled
                 = scrollLeft.Enabled
