@@ -16,7 +16,7 @@ namespace DirecTemp.Controls
     {
         #region Members
 
-        private LogData _plot;
+        private LogData _logData;
         private TemperaturePlot _tempPlot;
         private HumidityPlot _humidityPlot;
 
@@ -85,15 +85,15 @@ namespace DirecTemp.Controls
         private void LoadPlotData()
         {
             int nReadingsCount = 0;
-            DateTime firstReading,
-                     secondReading;
+            DateTime lastReading,
+                     previousReading;
 
             // Stays at one second when the log has fewer than two readings, because no gap between
             // readings can be measured.
             TimeSpan pollInterval = TimeSpan.FromSeconds(1);
 
             // Before any log has been loaded there is nothing to plot.
-            if (_plot == null)
+            if (_logData == null)
                 return;
 
             if (_tempPlot != null)
@@ -102,22 +102,21 @@ namespace DirecTemp.Controls
                 // unit switch or reset) does not duplicate points.
                 _tempPlot.Clear();
                 _tempPlot.IsHistoryLog = true;
-                nReadingsCount = _plot.TempReadings.Count;
+                nReadingsCount = _logData.TempReadings.Count;
 
                 if (nReadingsCount > 1)
                 {
-                    TemperatureReading reading1 = _plot.TempReadings[nReadingsCount - 1];
-                    firstReading = reading1.ReadingDate;
-                    secondReading = _plot.TempReadings[nReadingsCount - 2].ReadingDate;
+                    lastReading = _logData.TempReadings[nReadingsCount - 1].ReadingDate;
+                    previousReading = _logData.TempReadings[nReadingsCount - 2].ReadingDate;
 
                     // The interval is the gap between the last two readings only, for example
                     // 12:00:10 minus 12:00:00 gives 10 seconds. Gaps earlier in the log are not
                     // considered.
-                    pollInterval = (firstReading - secondReading);
+                    pollInterval = (lastReading - previousReading);
 
                 }
 
-                foreach (TemperatureReading tempReading in _plot.TempReadings)
+                foreach (TemperatureReading tempReading in _logData.TempReadings)
                 {
                     _tempPlot.AddReading(tempReading);
                 }
@@ -138,22 +137,21 @@ namespace DirecTemp.Controls
             {
                 _humidityPlot.Clear();
                 _humidityPlot.IsHistoryLog = true;
-                nReadingsCount = _plot.HumidityReadings.Count;
+                nReadingsCount = _logData.HumidityReadings.Count;
 
                 if (nReadingsCount > 1)
                 {
-                    HumidityReading reading1 = _plot.HumidityReadings[nReadingsCount - 1];
-                    firstReading = reading1.ReadingDate;
-                    secondReading = _plot.HumidityReadings[nReadingsCount - 2].ReadingDate;
+                    lastReading = _logData.HumidityReadings[nReadingsCount - 1].ReadingDate;
+                    previousReading = _logData.HumidityReadings[nReadingsCount - 2].ReadingDate;
 
                     // Replaces the interval taken from the temperature readings. With fewer than
                     // two humidity readings, the humidity plot keeps the temperature interval, or
                     // the one-second default.
-                    pollInterval = (firstReading - secondReading);
+                    pollInterval = (lastReading - previousReading);
 
                 }
 
-                foreach (HumidityReading humidityReading in _plot.HumidityReadings)
+                foreach (HumidityReading humidityReading in _logData.HumidityReadings)
                 {
                     _humidityPlot.AddReading(humidityReading);
                 }
@@ -296,15 +294,15 @@ namespace DirecTemp.Controls
                 // above from IsDualReadings.
                 if (_humidityPlot != null && _humidityPlot.Visible)
                 {
-                    _plot = new LogData(logPath, true);
+                    _logData = new LogData(logPath, true);
                     
-                    historyReadings.Text = _plot.FileContents.ToString();
+                    historyReadings.Text = _logData.FileContents.ToString();
                 }
                 else
                 {
-                    _plot = new LogData(logPath, false);
+                    _logData = new LogData(logPath, false);
 
-                    historyReadings.Text = _plot.FileContents.ToString();
+                    historyReadings.Text = _logData.FileContents.ToString();
                 }
 
                 fileName.Text = fileInfo.Name;
@@ -318,8 +316,8 @@ namespace DirecTemp.Controls
 
         private void AddHumidityPlot()
         {
-            DirecTempApp MyForm = (DirecTempApp)this.ParentForm;
-            FlowLayoutPanel plotPanel = (FlowLayoutPanel)MyForm.Controls["_flowLayoutPanelPlot"];
+            DirecTempApp form = (DirecTempApp)this.ParentForm;
+            FlowLayoutPanel plotPanel = (FlowLayoutPanel)form.Controls["_flowLayoutPanelPlot"];
             bool hasPlot = false;
 
             foreach (Control ctrl in plotPanel.Controls)
