@@ -316,17 +316,17 @@ namespace DirecTemp
             return (temp < lowAlertTemperature);
         }
 
-        public AlertType GetAlertType(decimal c)
+        public AlertType GetAlertType(decimal temp)
         {
             // Low is checked before high. This only matters if the low limit is set above the high
             // limit.
-            if (LowAlert(c) && IsLowAlertOn)
+            if (LowAlert(temp) && IsLowAlertOn)
                 return AlertType.LowAlert;
 
-            if (HighAlert(c) && IsHighAlertOn)
+            if (HighAlert(temp) && IsHighAlertOn)
                 return AlertType.HighAlert;
 
-            if (NormalAlert(c))
+            if (NormalAlert(temp))
                 return AlertType.NormalAlert;
 
             return AlertType.Invalid;
@@ -402,18 +402,18 @@ namespace DirecTemp
         /// fire is raised
         /// </summary>
         /// <param name="?"></param>
-        public AlertType Test(decimal c, DateTime n)
+        public AlertType Test(decimal temp, DateTime when)
         {
             AlertType retVal = AlertType.Invalid;
 
             // Nothing is raised, and the alert state is untouched, unless at least one
             // notification flag is set and the reading needs action.
-            if (IsAlertOn && FireAlert(c))
+            if (IsAlertOn && FireAlert(temp))
             {
                 TemperatureAlertEventArgs args = new TemperatureAlertEventArgs();
 
                 args.LastAlertType = lastEmailAlert;
-                args.Type = GetAlertType(c);
+                args.Type = GetAlertType(temp);
 
                 if (args.Type == AlertType.LowAlert)
                 {
@@ -422,13 +422,13 @@ namespace DirecTemp
                     args.Notify = LowNotify;
                     retVal = AlertType.LowAlert;
 
-                    // The condition holds only when c is below the current minimum. For example,
-                    // minimum -3, then c = -5 records -5 and its time, while c = -2 changes
-                    // nothing.
-                    if (minAlertTemperature > Math.Min(c, minAlertTemperature))
+                    // The condition holds only when temp is below the current minimum. For
+                    // example, minimum -3, then temp = -5 records -5 and its time, while temp = -2
+                    // changes nothing.
+                    if (minAlertTemperature > Math.Min(temp, minAlertTemperature))
                     {
-                        minAlertTemperature = Math.Min(c, minAlertTemperature);
-                        minAlertTemperatureTime = n;
+                        minAlertTemperature = Math.Min(temp, minAlertTemperature);
+                        minAlertTemperatureTime = when;
                     }
 
                     // Only the first reading of a run of low alerts keeps the e-mail flag. Later
@@ -450,10 +450,10 @@ namespace DirecTemp
                     args.Notify = HighNotify;
                     retVal = AlertType.HighAlert;
 
-                    if (maxAlertTemperature < Math.Max(c, maxAlertTemperature))
+                    if (maxAlertTemperature < Math.Max(temp, maxAlertTemperature))
                     {
-                        maxAlertTemperature = Math.Max(c, maxAlertTemperature);
-                        maxAlertTemperatureTime = n;
+                        maxAlertTemperature = Math.Max(temp, maxAlertTemperature);
+                        maxAlertTemperatureTime = when;
                     }
 
                     // Same rule for high alerts: after e-mails at 101 and then 102 in a row, only
@@ -490,16 +490,16 @@ namespace DirecTemp
                 args.LowAlertTemp = lowAlertTemperature;
                 args.HighAlertTemp = highAlertTemperature;
 
-                args.When = n;
-                args.Temperature = c;
+                args.When = when;
+                args.Temperature = temp;
 
-                // Low: c minus the low limit, negative when below (limit 0, c -2.5 gives -2.5).
-                // Otherwise: the high limit minus c, negative when above (limit 100, c 103 gives
-                // -3). For a normal reading of 50 this gives 50.
+                // Low: temp minus the low limit, negative when below (limit 0, temp -2.5 gives
+                // -2.5). Otherwise: the high limit minus temp, negative when above (limit 100,
+                // temp 103 gives -3). For a normal reading of 50 this gives 50.
                 if (args.Type == AlertType.LowAlert)
-                    args.Delta = c - lowAlertTemperature;
+                    args.Delta = temp - lowAlertTemperature;
                 else
-                    args.Delta = highAlertTemperature - c;
+                    args.Delta = highAlertTemperature - temp;
 
 
                 args.Alias = alias;

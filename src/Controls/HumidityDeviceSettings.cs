@@ -371,9 +371,9 @@ namespace DirecTemp.Controls
                         // The calibration offset is applied before alerting, min/max and logging,
                         // so every consumer sees the corrected value.
                         hum += _humidityCalibration;
-                        AlertType ah = _humidityAlerts.Test(hum, now);
+                        AlertType humidityAlert = _humidityAlerts.Test(hum, now);
                         HumidityReading humidityReading = new HumidityReading(now, hum);
-                        switch (ah)
+                        switch (humidityAlert)
                         {
                             default:
                             case AlertType.Invalid:

@@ -260,28 +260,28 @@ namespace DirecTemp.Model
 		/// <summary>
 		/// The comparison is strict, so a reading equal to the high threshold does not alert.
 		/// </summary>
-		public bool HighAlert(decimal temp)
+		public bool HighAlert(decimal humidity)
 		{
-			return temp > highAlertHumidity;
+			return humidity > highAlertHumidity;
 		}
 
 		/// <summary>
 		/// The comparison is strict, so a reading equal to the low threshold does not alert.
 		/// </summary>
-		public bool LowAlert(decimal temp)
+		public bool LowAlert(decimal humidity)
 		{
-			return temp < lowAlertHumidity;
+			return humidity < lowAlertHumidity;
 		}
 
 		/// <summary>
 		/// Low is checked first, and NormalAlert is reached only when neither enabled alert
 		/// applies. A reading with no applicable case returns Invalid.
 		/// </summary>
-		public AlertType GetAlertType(decimal c)
+		public AlertType GetAlertType(decimal humidity)
 		{
-			if (LowAlert(c) && IsLowAlertOn) { return AlertType.LowAlert; }
-			if (HighAlert(c) && IsHighAlertOn) { return AlertType.HighAlert; }
-			if (NormalAlert(c)) { return AlertType.NormalAlert; }
+			if (LowAlert(humidity) && IsLowAlertOn) { return AlertType.LowAlert; }
+			if (HighAlert(humidity) && IsHighAlertOn) { return AlertType.HighAlert; }
+			if (NormalAlert(humidity)) { return AlertType.NormalAlert; }
 			return AlertType.Invalid;
 		}
 
@@ -303,9 +303,9 @@ namespace DirecTemp.Model
 		/// with thresholds 30 and 60 and a previous LowAlert, a reading of 45 gives true; the same
 		/// reading without a prior alert gives false.
 		/// </summary>
-		public bool NormalAlert(decimal temp)
+		public bool NormalAlert(decimal humidity)
 		{
-			if (temp >= lowAlertHumidity && temp <= highAlertHumidity)
+			if (humidity >= lowAlertHumidity && humidity <= highAlertHumidity)
 			{
 				if (lastEmailAlert == AlertType.LowAlert || lastEmailAlert == AlertType.HighAlert)
 				{
@@ -319,12 +319,12 @@ namespace DirecTemp.Model
 		/// Uses the same conditions as GetAlertType, so it returns true exactly when that method
 		/// would return something other than Invalid.
 		/// </summary>
-		public bool FireAlert(decimal temp)
+		public bool FireAlert(decimal humidity)
 		{
 			// if humidity is too low and low alert is on
-			if (LowAlert(temp) && IsLowAlertOn) {return true; }
-			if (HighAlert(temp) && IsHighAlertOn) { return true; }
-			if (NormalAlert(temp)) { return true; }
+			if (LowAlert(humidity) && IsLowAlertOn) {return true; }
+			if (HighAlert(humidity) && IsHighAlertOn) { return true; }
+			if (NormalAlert(humidity)) { return true; }
 			return false;
 
 			}
@@ -332,20 +332,20 @@ namespace DirecTemp.Model
 		/// <summary>
 		/// Test an alert.  If an alert occurs invoke a AlertEvent.
 		/// </summary>
-		/// <param name="c"></param>
+		/// <param name="humidity"></param>
 		/// <returns>Type of alert</returns>
-		public AlertType Test(decimal c, DateTime n)
+		public AlertType Test(decimal humidity, DateTime when)
 		{
 			AlertType type = AlertType.Invalid;
 
 			if (IsAlertOn)
 			{
-				if (FireAlert(c))
+				if (FireAlert(humidity))
 				{
 					// raise event handler
 					HumidityAlertEventArgs args = new HumidityAlertEventArgs();
 					args.LastAlertType = lastEmailAlert;
-					args.Type = GetAlertType(c);
+					args.Type = GetAlertType(humidity);
 
 					if (args.Type == AlertType.LowAlert)
 					{
@@ -353,10 +353,10 @@ namespace DirecTemp.Model
 						type = AlertType.LowAlert;
 						// Records the lowest reading seen and when it occurred; these are reported
 						// on recovery.
-						if (minAlertHumidity > Math.Min(c, minAlertHumidity))
+						if (minAlertHumidity > Math.Min(humidity, minAlertHumidity))
 						{
-							minAlertHumidity = Math.Min(c, minAlertHumidity);
-							minAlertHumidityTime = n;
+							minAlertHumidity = Math.Min(humidity, minAlertHumidity);
+							minAlertHumidityTime = when;
 						}
 						if ((args.Notify & AlertNotification.EmailAlert) == AlertNotification.EmailAlert)
 						{
@@ -379,10 +379,10 @@ namespace DirecTemp.Model
 						type = AlertType.HighAlert;
 						// Records the highest reading seen and when it occurred; these are
 						// reported on recovery.
-						if (maxAlertHumidity < Math.Max(c, maxAlertHumidity))
+						if (maxAlertHumidity < Math.Max(humidity, maxAlertHumidity))
 						{
-							maxAlertHumidity = Math.Max(c, maxAlertHumidity);
-							maxAlertHumidityTime = n;
+							maxAlertHumidity = Math.Max(humidity, maxAlertHumidity);
+							maxAlertHumidityTime = when;
 						}
 						if ((args.Notify & AlertNotification.EmailAlert) == AlertNotification.EmailAlert)
 						{
@@ -415,12 +415,12 @@ namespace DirecTemp.Model
 
 					args.LowAlertHumidity = lowAlertHumidity;
 					args.HighAlertHumidity = HighAlertHumidity;
-					args.When = n;
-					args.Humidity = c;
+					args.When = when;
+					args.Humidity = humidity;
 					// For a low alert this is negative, for example 25 - 30 = -5. Otherwise it is
 					// high minus reading: 60 - 65 = -5 for a high alert, and a positive margin on
 					// recovery.
-					args.Delta = (args.Type == AlertType.LowAlert ? c - lowAlertHumidity : HighAlertHumidity - c);
+					args.Delta = (args.Type == AlertType.LowAlert ? humidity - lowAlertHumidity : HighAlertHumidity - humidity);
 					args.Alias = this.alias;
 					args.MaxHumidityAlertTime = maxAlertHumidityTime;
 					args.MinHumidityAlertTime = minAlertHumidityTime;
