@@ -264,8 +264,8 @@ namespace DirecTemp
 				}
 				// The same address is used as both sender and recipient.
 				client.Send (args.Email, args.Email, subject, email);
-			} catch (Exception ex2) {
-				string message = ex2.Message;	
+			} catch (Exception) {
+				// A mail that cannot be sent is dropped.
 			}
 		}
 		public void EmailAlert(DirecTemp.Model.HumidityAlertEventArgs args) {
@@ -309,8 +309,8 @@ namespace DirecTemp
 					client.Credentials = credentials;
 				}
 				client.Send (args.Email, args.Email, subject, email);
-			} catch (Exception ex2) {
-				string message = ex2.Message;	
+			} catch (Exception) {
+				// A mail that cannot be sent is dropped.
 			}
 		}
 		/// <summary>

@@ -159,20 +159,11 @@ public class Skin {
                 // A missing key gives null, which the cast passes through; a resource of another
                 // type throws InvalidCastException, which is caught below and leaves the remaining
                 // properties unset.
-                Bitmap bmp = (Bitmap)rm.GetObject("Splash");
-                this.SplashImage = bmp;
-
-                bmp = (Bitmap)rm.GetObject("Header");
-                this.HeaderImage = bmp;
-
-                bmp = (Bitmap)rm.GetObject("About");
-                this.AboutImage = bmp;
-
-                bmp = (Bitmap)rm.GetObject("HeaderLeft");
-                this.HeaderLeftImage = bmp;
-
-                bmp = (Bitmap)rm.GetObject("HeaderRight");
-                this.HeaderRightImage = bmp;
+                this.SplashImage = (Bitmap)rm.GetObject("Splash");
+                this.HeaderImage = (Bitmap)rm.GetObject("Header");
+                this.AboutImage = (Bitmap)rm.GetObject("About");
+                this.HeaderLeftImage = (Bitmap)rm.GetObject("HeaderLeft");
+                this.HeaderRightImage = (Bitmap)rm.GetObject("HeaderRight");
 
                 // The icon setter is private, so this constructor is the only place the icon is
                 // set.
