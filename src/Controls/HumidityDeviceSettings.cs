@@ -759,8 +759,8 @@ namespace DirecTemp.Controls
         }
 
         /// <summary>
-        /// Returns false on cancel, which before a log starts also clears the logging flag and
-        /// pending data. This lets the prompt loop in Log stop; a running log is left as it is.
+        /// Returns false on cancel, which before a log starts also clears the pending data. This
+        /// lets the prompt loop in Log stop; a running log is left as it is.
         /// </summary>
         private bool GetLogFile()
         {
@@ -791,10 +791,8 @@ namespace DirecTemp.Controls
             }
             else
             {
-                if (_isLogging)
-                    return false;
-                _isLogging = false;
-                _humidityLogData.HasNewData = false;
+                if (!_isLogging)
+                    _humidityLogData.HasNewData = false;
                 return false;
             }
             return true;

@@ -1567,8 +1567,8 @@ namespace DirecTemp.Controls
 
         /// <summary>
         /// OverwritePrompt is off because logging appends to an existing file. Cancelling before a
-        /// log starts clears the logging flag and pending data so that no empty log starts; a
-        /// running log is left as it is.
+        /// log starts clears the pending data so that no empty log starts; a running log is left
+        /// as it is.
         /// </summary>
         bool GetLogFile()
         {
@@ -1595,10 +1595,8 @@ namespace DirecTemp.Controls
             }
             else
             {
-                if (IsLogging)
-                    return false;
-                IsLogging = false;
-                _logData.HasNewData = false;
+                if (!IsLogging)
+                    _logData.HasNewData = false;
                 return false;
             }
             return true;
